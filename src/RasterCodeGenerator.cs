@@ -116,8 +116,8 @@ namespace RasterOperationsLib
     private static void SampleCodeTilesMultiRasterCSharp(IList<string> tileSourceDescriptions, out string prefix, out string code, out string postfix)
     {
       string NewLine = Environment.NewLine;
-      // Only tiles before the last are null-checked, and lengths are not compared, so every tile
-      // is assumed to be as long as the first.
+      // Every tile is null-checked, but lengths are not compared, so every tile is assumed to be
+      // as long as the first.
       prefix = "using System;" + NewLine
              + "using System.Linq;" + NewLine
              + "using System.Collections.Generic;" + NewLine + NewLine
@@ -128,7 +128,7 @@ namespace RasterOperationsLib
              + "    public static float[] " + RasterCodeGenerator.FunctionName + "(List<float[]> inputTiles)" + NewLine
              + "    {" + NewLine
              + "      const float NoData = -9999.0f;" + NewLine
-             + "      for(int i = 0; i < inputTiles.Count - 1; i++)" + NewLine
+             + "      for(int i = 0; i < inputTiles.Count; i++)" + NewLine
              + "      {" + NewLine
              + "        if(inputTiles[i] == null)" + NewLine
              + "          throw new ArgumentException(\"Null Tile.\");" + NewLine
