@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using Utility.Systems;
-using System.Diagnostics;
 using System.CodeDom.Compiler;
 using System.Reflection;
 
@@ -18,9 +17,7 @@ namespace RasterOperationsLib
 
     public static ProcessTiles Compile(Language lang, string code, out CompilerErrorCollection errors)
     {
-      Stopwatch sw = Stopwatch.StartNew();
       var success = CompileCode1DTilesNew(lang, code, out errors);
-      sw.Stop();
       // Null is returned whenever any compiler error exists, even if a method was found.
       if (errors.Count > 0)
         return null;
