@@ -17,11 +17,11 @@ namespace RasterOperationsLib
 
     public static ProcessTiles Compile(Language lang, string code, out CompilerErrorCollection errors)
     {
-      var success = CompileCode1DTilesNew(lang, code, out errors);
+      var processTiles = CompileCode1DTilesNew(lang, code, out errors);
       // Null is returned whenever any compiler error exists, even if a method was found.
       if (errors.Count > 0)
         return null;
-      return success;
+      return processTiles;
     }
 
 
