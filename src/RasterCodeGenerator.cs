@@ -158,11 +158,11 @@ namespace RasterOperationsLib
     code += "if";
       // With two tiles this gives "r1 == NoData || r2 == NoData || "; dropping the last three
       // characters leaves a trailing space before the parentheses are added.
-      string c1IsNoData = SmartRepeat("r", " == NoData || ", tileSourceDescriptions.Count);
+      string anyIsNoData = SmartRepeat("r", " == NoData || ", tileSourceDescriptions.Count);
       // An empty description list makes the string empty and Substring throws
       // ArgumentOutOfRangeException.
-      c1IsNoData = c1IsNoData.Substring(0, c1IsNoData.Length - 3).InParentheses();
-      code += c1IsNoData + NewLine
+      anyIsNoData = anyIsNoData.Substring(0, anyIsNoData.Length - 3).InParentheses();
+      code += anyIsNoData + NewLine
            +  "  result = NoData;" + NewLine 
            +  "else" + NewLine 
            +  "  result = ";
@@ -218,9 +218,9 @@ namespace RasterOperationsLib
       code += "If ";
       // " OrElse " with its leading space is removed by cutting seven characters, leaving "r1 =
       // NoData OrElse r2 = NoData " before " Then"; no tiles makes Substring throw.
-      string c1IsNoData = SmartRepeat("r", " = NoData OrElse ", tileSourceDescriptions.Count);
-      c1IsNoData = c1IsNoData.Substring(0, c1IsNoData.Length - 7) + " Then";
-      code += c1IsNoData + NewLine
+      string anyIsNoData = SmartRepeat("r", " = NoData OrElse ", tileSourceDescriptions.Count);
+      anyIsNoData = anyIsNoData.Substring(0, anyIsNoData.Length - 7) + " Then";
+      code += anyIsNoData + NewLine
            +  "  result = NoData" + NewLine
            +  "Else" + NewLine
            +  "  result = ";
