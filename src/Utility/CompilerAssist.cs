@@ -25,7 +25,7 @@ namespace Utility.Systems
       string frameworkDirectory = Path.GetDirectoryName(typeof(object).Assembly.Location);
       return ((string)AppContext.GetData("TRUSTED_PLATFORM_ASSEMBLIES")).Split(Path.PathSeparator)
         .Where(path => Path.GetDirectoryName(path) == frameworkDirectory)
-        .Select(path => (MetadataReference)MetadataReference.CreateFromFile(path))
+        .Select(path => MetadataReference.CreateFromFile(path))
         .ToArray();
     });
 
